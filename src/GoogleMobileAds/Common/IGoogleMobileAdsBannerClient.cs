@@ -1,0 +1,16 @@
+using System;
+
+
+namespace GoogleMobileAds.Common
+{
+    internal interface IGoogleMobileAdsBannerClient
+    {
+        void CreateBannerView(String adUnitId,
+                              GoogleMobileAds.Api.AdSize adSize,
+                              GoogleMobileAds.Api.AdPosition position);
+        void LoadAd(GoogleMobileAds.Api.AdRequest request);
+        void ShowBannerView();
+        void HideBannerView();
+        void DestroyBannerView();
+    }
+}
