@@ -207,7 +207,7 @@ public class BossBall : MonoBehaviour {
         int respawnLeft = config.respawnCount;
         foreach (BossElement element in elements)
         {
-            if (IsGoodType(element.type))
+            if (IsGoodType(element.type) && !element.IsActive)
             {
                 element.IsActive = true;
                 if (--respawnLeft <= 0)

@@ -165,7 +165,8 @@ public class HexagonElement : BallElement {
 			for (int j = 0, i = 0; i < neighbours.Length && j < power; i++) {
 				float prob = (float)(power - j) / (float)(neighbours.Length - i);
 				if (prob > Random.value) {
-					neighbours[j++].Press(0);
+					neighbours[i].Press(0);
+					j++;
 				}
 			}
 		}

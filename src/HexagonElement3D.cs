@@ -108,7 +108,8 @@ public class HexagonElement3D : BallElement3D {
 			for (int j = 0, i = 0; i < neighbours.Length && j < power; i++) {
 				float prob = (float)(power - j) / (float)(neighbours.Length - i);
 				if (prob > Random.value) {
-					neighbours[j++].Shoot(0);
+					neighbours[i].Shoot(0);
+					j++;
 				}
 			}
 		}
@@ -127,7 +128,7 @@ public class HexagonElement3D : BallElement3D {
 		wave = _wave;
 
 		if (hide) {
-			Kill();
+			if (CanBeShot()) Kill();
 		} else if (!isMoving && !collider.enabled) {
 			Randomize();
 		}

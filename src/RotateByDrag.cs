@@ -245,7 +245,7 @@ public class RotateByDrag : MonoBehaviour {
 
         if (unpressed <= 0)
         {
-            if (countDownLeft <= 0)
+            if (countDownLeft <= 0 && !scoreScreenShowed)
             {
 				countDownLeft = countDown;
 				AudioPlayer.instance.Play(AudioPlayer.SoundId.BallEndExplosion);
