@@ -25,6 +25,7 @@ public static class Scenes
 
     static void BallScene(string level)
     {
+        // The game's statics as at the program's start.
         Ball.levelName = level;
         Ball.level = 0;
         Camera camera = MainCamera();
@@ -114,6 +115,7 @@ public static class Scenes
 
     static void Ball3DScene()
     {
+        Ball3D.level = 0;
         GameObject ballObject = Make("ball", Vector3.zero, null);
         Ball3D ball = ballObject.AddComponent<Ball3D>();
         ball.timeToActive = new AnimationCurve(new Keyframe(0, 20), new Keyframe(10, 5));
