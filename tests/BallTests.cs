@@ -18,11 +18,7 @@ public class BallTests
     // The tile's unpressed same-colour group.
     static List<HexagonElement> Group(HexagonElement hex)
     {
-        List<HexagonElement> group = new List<HexagonElement> { hex };
-        for (int i = 0; i < group.Count; i++)
-            foreach (HexagonElement n in group[i].neighbours.OfType<HexagonElement>())
-                if (n.CanBePressed() && n.type == hex.type && !group.Contains(n)) group.Add(n);
-        return group;
+        return Flood(hex, h => h.neighbours.OfType<HexagonElement>().Where(n => n.CanBePressed() && n.type == hex.type));
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -37,6 +38,15 @@ static class Play
     public static Vector3 Seen(Component c) { return c.renderer.bounds.center; }
 
     public static string Material(Component c) { return c.renderer.sharedMaterial.name; }
+
+    // Everything reached from start through the links given.
+    public static List<T> Flood<T>(T start, Func<T, IEnumerable<T>> links)
+    {
+        List<T> found = new List<T> { start };
+        for (int i = 0; i < found.Count; i++)
+            foreach (T n in links(found[i])) if (!found.Contains(n)) found.Add(n);
+        return found;
+    }
 
     public static int Count(string text, string part) { return text.Split(part).Length - 1; }
 

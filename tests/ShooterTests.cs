@@ -13,11 +13,7 @@ public class ShooterTests
 
     static List<HexagonElement3D> Group(HexagonElement3D hex)
     {
-        List<HexagonElement3D> group = new List<HexagonElement3D> { hex };
-        for (int i = 0; i < group.Count; i++)
-            foreach (HexagonElement3D n in group[i].neighbours.OfType<HexagonElement3D>())
-                if (n.CanBeShot() && n.type == hex.type && !group.Contains(n)) group.Add(n);
-        return group;
+        return Flood(hex, h => h.neighbours.OfType<HexagonElement3D>().Where(n => n.CanBeShot() && n.type == hex.type));
     }
 
     [Fact]

@@ -80,8 +80,8 @@ namespace UnityEngine
                 b.Send("Start");
             }
             RaycastHit hit;
-            if (Input.GetMouseButtonDown(0) && Camera.main && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, ~(1 << 2)))
-                foreach (MonoBehaviour b in hit.collider.gameObject.GetComponents()) b.Send("OnMouseDown");
+            if (Input.GetMouseButtonDown(0) && Camera.main && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, ~LayerMask.GetMask("Ignore Raycast")))
+                foreach (MonoBehaviour b in Scripts(hit.collider.gameObject)) b.Send("OnMouseDown");
             SendAll("FixedUpdate");
             Resume(true);
             SendAll("Update");
@@ -128,7 +128,7 @@ namespace UnityEngine
         // its active children's.
         internal static void Enable(GameObject o)
         {
-            foreach (MonoBehaviour b in o.GetComponents())
+            foreach (MonoBehaviour b in Scripts(o))
             {
                 if (!b.awoken) Wake(b);
                 else if (b.enabled) b.Send("OnEnable");
@@ -156,7 +156,7 @@ namespace UnityEngine
             objects.Remove(o);
         }
 
-        static List<MonoBehaviour> GetComponents(this GameObject o)
+        static List<MonoBehaviour> Scripts(GameObject o)
         {
             List<MonoBehaviour> found = new List<MonoBehaviour>();
             foreach (Component c in o.components) if (c is MonoBehaviour) found.Add((MonoBehaviour)c);

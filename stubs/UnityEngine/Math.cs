@@ -217,7 +217,7 @@ namespace UnityEngine
         public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Loop = 2 }
 
     // Linear between keys; past the last key held flat, or repeated with postWrapMode Loop.
     public class AnimationCurve
