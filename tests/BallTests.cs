@@ -110,7 +110,7 @@ public class BallTests
     }
 
     [Fact]
-    public void RedPentagonTappedTurnsBlueAndBlueTappedBringsItsRingsBack()
+    public void RedPentagonTappedTurnsBlueAndClearsRocksAndBlueTappedBringsItsRingsBack()
     {
         // Seed 3 turns pent6, facing the camera, red at 15 s.
         Start("ball", "01_1", 3);
@@ -119,7 +119,10 @@ public class BallTests
         Do("wait 14", "tap " + ring.name);
         Assert.Contains("sound: PentRedAppear", Do("wait 2"));
         Assert.Equal("red", Material(pent));
+        HexagonElement stone = pent.neighbours.OfType<HexagonElement>().First(h => h != ring && !h.pressed);
+        stone.SetStone();
         string turnOff = Do("tap pent6");
+        Assert.False(stone.isRock);
         Assert.Contains("stop: PentRedAppear", turnOff);
         Assert.Contains("sound: PentRedTap", turnOff);
         Assert.Equal("blue", Material(pent));

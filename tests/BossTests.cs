@@ -61,6 +61,7 @@ public class BossTests
             int type = Shields.Where(s => s.IsActive).OrderBy(s => s.transform.position.z).First().type;
             smashes += Smash();
             Assert.DoesNotContain(Shields, s => s.IsActive && s.type == type);
+            Assert.False(boss.IsGoodType(type));
         }
         Assert.True(Shields.Count(s => s.IsActive) * 2 <= Shields.Length);
         while (!Do("wait 0.02").Contains("BossColorChange")) { }
