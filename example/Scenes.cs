@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static class Scenes
 {
-    public const float ballRadius = 50;
+    const float ballRadius = 50;
     static readonly int tileLayer = LayerMask.NameToLayer("BallElement");
 
     public static bool Load(string scene, string level, int seed)
