@@ -264,15 +264,8 @@ public class BallTests
     {
         Start("ball");
         Do("wait 5");
-        Vector3 before = ball.transform.forward;
         int left = rotate.unpressed;
-        Assert.DoesNotContain("sound", Do("drag 200 0"));
-        Assert.True(Turn(before, ball.transform.forward) > 20);
-        Vector3 a = ball.transform.forward;
-        Do("wait 0.5");
-        Vector3 b = ball.transform.forward;
-        Do("wait 0.5");
-        Assert.InRange(Turn(b, ball.transform.forward), 0.1f, Turn(a, b));
+        Assert.DoesNotContain("sound", DragTurns(ball.transform, "drag 200 0"));
         Assert.Equal(left, rotate.unpressed);
     }
 

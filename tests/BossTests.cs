@@ -94,14 +94,7 @@ public class BossTests
     {
         Start("boss");
         Do("wait 5");
-        Vector3 before = boss.transform.forward;
-        Assert.DoesNotContain("Shield", Do("drag 0 200"));
-        Assert.True(Turn(before, boss.transform.forward) > 20);
-        Vector3 a = boss.transform.forward;
-        Do("wait 0.5");
-        Vector3 b = boss.transform.forward;
-        Do("wait 0.5");
-        Assert.InRange(Turn(b, boss.transform.forward), 0.1f, Turn(a, b));
+        Assert.DoesNotContain("Shield", DragTurns(boss.transform, "drag 0 200"));
         Assert.Equal(42, boss.CalculateLeft());
     }
 }

@@ -50,6 +50,21 @@ static class Play
 
     public static int Count(string text, string part) { return text.Split(part).Length - 1; }
 
+    // Drags, checks that the object turned more than 20 degrees and, let go, keeps turning slower;
+    // answers what the drag printed.
+    public static string DragTurns(Transform t, string drag)
+    {
+        Vector3 before = t.forward;
+        string output = Do(drag);
+        Assert.True(Turn(before, t.forward) > 20);
+        Vector3 a = t.forward;
+        Do("wait 0.5");
+        Vector3 b = t.forward;
+        Do("wait 0.5");
+        Assert.InRange(Turn(b, t.forward), 0.1f, Turn(a, b));
+        return output;
+    }
+
     // The angle in degrees between the directions an object faced before and after.
     public static float Turn(Vector3 a, Vector3 b) { return (float)(Math.Acos(Math.Clamp(Vector3.Dot(a, b), -1, 1)) * 180 / Math.PI); }
 }
