@@ -115,7 +115,6 @@ public static class Scenes
 
     static void Ball3DScene()
     {
-        Ball3D.level = 0;
         GameObject ballObject = Make("ball", Vector3.zero, null);
         Ball3D ball = ballObject.AddComponent<Ball3D>();
         ball.timeToActive = new AnimationCurve(new Keyframe(0, 20), new Keyframe(10, 5));

@@ -45,13 +45,13 @@ public class Asteroid : MonoBehaviour
 	{
 		if(isMoving)
 		{
-			progress+=Time.fixedDeltaTime;
+			progress+=Time.deltaTime;
 			// Angle in radians: rounds full turns over duration, offset by the root's yaw. With
 			// rounds 3 and duration 5, progress 2.5 gives 1.5 turns (3π) plus the yaw.
 			float p = (progress * rounds / duration * 2 * Mathf.PI) + root.localEulerAngles.y * Mathf.PI / 180;
 			if(progress < duration)
 			{
-				transform.position = root.position + new Vector3(Mathf.Sin(p) * escapeSide, Mathf.Sin(Time.time * ySpeed) * yAmplitude, Mathf.Cos(p) * radius);
+				transform.position = root.position + new Vector3(Mathf.Sin(p) * radius, Mathf.Sin(Time.time * ySpeed) * yAmplitude, Mathf.Cos(p) * radius);
 			}
 			else
 			{

@@ -33,18 +33,18 @@ public class Ball3D : MonoBehaviour
 
 	void Awake()
 	{
+        level = 0;
         pentagons = FindObjectsOfType<PentagonElement3D>();
 		ResetMaterials();
 		ResetOfftime();
         timeToBonusLeft = timeToBonus;
-        level = 0;
 	}
 	
 	public void ResetMaterials()
 	{
 		// Types grow with level. At level 3 there are 5 types, so maxSet is 5/4+1 = 2. The first
 		// chosen set then keeps all 4 tiles (probability 5/4) and the second keeps 1.
-		int types = addToLevel + level;
+		int types = Mathf.Min(addToLevel + level, maxTypes);
 		int maxSet = types / tilesPerSet + 1;
 		materialsForLevel = new Material[types];
 		int usedSets = 0;

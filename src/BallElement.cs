@@ -169,7 +169,7 @@ public class BallElement : MonoBehaviour
 				added.Remove(be);
 				foreach(BallElement n in be.neighbours)
 				{
-					if(sels.Contains(n) || added.Contains(n) || next.Contains(n)) continue;
+					if(n == null || sels.Contains(n) || added.Contains(n) || next.Contains(n)) continue;
 					next.Add(n);
 				}
 			}

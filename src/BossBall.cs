@@ -115,7 +115,7 @@ public class BossBall : MonoBehaviour {
         }
         else
         {
-            if (hit.collider.tag == "Boss" && IsDead())
+            if (hit.collider.tag == "Boss" && IsDead() && touchedToDestroyLeft > 0)
             {
                 if (--touchedToDestroyLeft <= 0)
                 {
@@ -136,7 +136,7 @@ public class BossBall : MonoBehaviour {
                     AudioPlayer.instance.Play(AudioPlayer.SoundId.BossTap);
                     if (touchParticles)
                     {
-                        Instantiate(touchParticles, hit.point, Quaternion.Euler(hit.normal));
+                        Instantiate(touchParticles, hit.point, Quaternion.LookRotation(hit.normal));
                     }
                 }
 
@@ -158,7 +158,7 @@ public class BossBall : MonoBehaviour {
 
     public void ShuffleColors()
     {
-        typesToHit = new int[Mathf.Min(maxTypesConcurrently, config.types, config.colors)];
+        typesToHit = new int[Mathf.Max(1, Mathf.Min(maxTypesConcurrently, config.types, config.colors, typesAvailable.Length))];
         for (int j = 0, i = 0; i < typesAvailable.Length && j < typesToHit.Length; i++)
         {
             float prob = (float)(typesToHit.Length - j) / (float)(typesAvailable.Length - i);

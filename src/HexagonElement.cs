@@ -57,6 +57,7 @@ public class HexagonElement : BallElement {
 		type = _type;
 		renderer.material = ball.materialsForLevel[type];
 		pressed = false;
+		counted = false;
 		isRock = false;
 		if( rockParticleTemp )
 			Destroy( rockParticleTemp );
@@ -298,7 +299,7 @@ public class HexagonElement : BallElement {
 
 	public bool IsAlone (bool hexOnly) {
 		foreach (BallElement el in neighbours) {
-			if ( hexOnly && el is PentagonElement )
+			if ( el == null || hexOnly && el is PentagonElement )
 				continue;
 			if (!el.pressed)
 				return false;

@@ -27,7 +27,7 @@ public class PentagonElement3D : BallElement3D {
 			activeTimeLeft -= Time.deltaTime;
 			if (activeTimeLeft <= 0) {
 				foreach (BallElement3D el in neighbours) {
-					el.RingChange(waveCount, false);
+					if (el) el.RingChange(waveCount, false);
 				}
 				SetHelpful(true);
 				AudioPlayer.instance.Stop(AudioPlayer.SoundId.PentRedAppear);
@@ -75,7 +75,7 @@ public class PentagonElement3D : BallElement3D {
 
 	public void Activate () {
 			SetHelpful(false);
-			AudioPlayer.instance.Stop(AudioPlayer.SoundId.PentRedAppear);
+			AudioPlayer.instance.Play(AudioPlayer.SoundId.PentRedAppear);
 			activeTimeLeft = activeTime;
 	}
 }

@@ -140,7 +140,7 @@ public class RotateByDrag : MonoBehaviour {
 							CheckUnpressed();
 							if (nukeParticle)
 							{
-								var newObj = (GameObject)Instantiate(nukeParticle, hit.point, Quaternion.Euler(hit.normal));
+								var newObj = (GameObject)Instantiate(nukeParticle, hit.point, Quaternion.LookRotation(hit.normal));
 								newObj.transform.parent = transform; 
 								Destroy (newObj, 3);
 							}
@@ -154,7 +154,7 @@ public class RotateByDrag : MonoBehaviour {
 						GameObject particle = GetParticle(element);
 						if (particle != null)
 						{
-							var newObj = (GameObject)Instantiate(particle, hit.point, Quaternion.Euler(hit.normal));
+							var newObj = (GameObject)Instantiate(particle, hit.point, Quaternion.LookRotation(hit.normal));
 							newObj.transform.parent = transform; 
 							Destroy (newObj, 3);
 						}

@@ -63,5 +63,6 @@ public class ShootableBall : MonoBehaviour
                 return;
             }
         }
+        if (ball.elements[i].CanMove()) ball.elements[i].Move();
     }
 }

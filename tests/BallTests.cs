@@ -168,10 +168,14 @@ public class BallTests
         Do("wait 5");
         HexagonElement lone = Hexes.First(h => Seen(h).z < -46 && h.neighbours.All(n => n is HexagonElement && ((HexagonElement)n).type != h.type));
         int type = lone.type, ofType = Hexes.Count(h => !h.pressed && h.type == type);
+        int[] types = Hexes.Select(h => h.type).ToArray();
         foreach (BallElement n in lone.neighbours) Do("tap " + n.name, "wait 1");
         Assert.True(lone.pressed);
         Assert.False(lone.isRock);
         Assert.Equal(ofType, Hexes.Count(h => !h.pressed && h.type == type));
+        int score = ball.score;
+        Do("tap " + Hexes.Where((h, i) => !h.pressed && types[i] != h.type).Single().name);
+        Assert.True(ball.score > score);
 
         Start("ball");
         Do("wait 5");
@@ -183,7 +187,7 @@ public class BallTests
         Assert.Equal("rock", Material(rock));
         Assert.Contains("sound: StoneTap", Do("tap " + rock.name));
         Assert.False(rock.pressed);
-        int score = ball.score;
+        score = ball.score;
         string end = Do("wait 6");
         Assert.Contains("summaryRocks: 1", end);
         Assert.Contains("summaryRockScore: 100", end);
@@ -199,6 +203,8 @@ public class BallTests
         Assert.Equal(bar.width, bar.transform.localScale.x);
         HexagonElement centre = Front;
         int hits = ball.hits;
+        // A set-up that left a neighbour slot unfilled.
+        foreach (BallElement e in centre.GetElementsInRings(rotate.smashLevel + 1)) e.neighbours[0] = null;
         Do("tap " + centre.name);
         Assert.All(centre.GetElementsInRings(rotate.smashLevel).OfType<HexagonElement>(), h => Assert.True(h.pressed));
         Assert.Equal(0, bar.transform.localScale.x);

@@ -75,7 +75,11 @@ public class BossTests
     {
         Start("boss");
         Do("wait 1");
-        while (!boss.IsDead()) Smash();
+        while (!boss.IsDead())
+        {
+            Smash();
+            if (!boss.IsDead()) Assert.All(Enumerable.Range(0, 4).Where(t => !Shields.Any(s => s.IsActive && s.type == t)), t => Assert.False(boss.IsGoodType(t)));
+        }
         Material material = boss.bossRenderer.sharedMaterial;
         float alert = material.GetColor("_AlertColor").r;
         Do("wait 0.1");
@@ -85,6 +89,7 @@ public class BossTests
         Assert.Contains("sound: BossExplosion", Do("tap boss"));
         Assert.False(boss.bossRenderer.enabled);
         Assert.Equal(1, PlayerPrefs.GetInt("boss01_completed"));
+        Assert.DoesNotContain("sound: Boss", Do("tap boss"));
         Assert.DoesNotContain("summaryLevel", Do("wait 2.8"));
         Assert.Contains("summaryLevel: Boss 1", Do("wait 0.3"));
     }

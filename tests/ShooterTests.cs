@@ -47,6 +47,9 @@ public class ShooterTests
         Assert.Equal(1, Ball3D.level);
         Assert.Equal(3, One<Ball3D>().materialsForLevel.Length);
         Assert.Equal(150, Alive.Count());
+        Start("ball3d");
+        Do("wait 0.02");
+        Assert.Equal(2, One<Ball3D>().materialsForLevel.Length);
     }
 
     [Fact]
