@@ -47,7 +47,7 @@ public class Ball : MonoBehaviour
     public float timeToDetonate = 5;
 
     const float powerComboFactor = 1.5f;
-    const int rockFaulScoreFactor = 100;
+    const int rockFoulScoreFactor = 100;
 
 	[ContextMenu("SetElements")]
 	public void SetElements()
@@ -112,7 +112,7 @@ public class Ball : MonoBehaviour
         int rockCount = GetRockCount();
 		// Each leftover rock costs 100, so 3 rocks remove 300. Nothing clamps the result, so the
 		// score can go negative.
-		int rockScore = rockCount * rockFaulScoreFactor;
+		int rockScore = rockCount * rockFoulScoreFactor;
         score -= rockScore;
         DisplayScore();
         summaryScreen.ShowScreen(score, hits, rockCount, rockScore, time);

@@ -170,7 +170,7 @@ public class BossBall : MonoBehaviour {
 
         for (int i = 0; i < maxTypesConcurrently; i++)
         {
-            int type = i < typesToHit.Length ? i : 0;
+            int index = i < typesToHit.Length ? i : 0;
             string paramName = "_ColorR";
             switch (i)
             {
@@ -183,7 +183,7 @@ public class BossBall : MonoBehaviour {
                 default:
                     break;
             }
-            bossMaterial.SetColor(paramName, materials[typesToHit[type]]);
+            bossMaterial.SetColor(paramName, materials[typesToHit[index]]);
         }
 
         AudioPlayer.instance.Play(AudioPlayer.SoundId.BossColorChange);

@@ -179,9 +179,9 @@ public class HexagonElement : BallElement {
 		if (pressed) return 0;
 		if (isRock) return 0;
 		SetPressed(true,false,true);
-		RotateByDrag rbd = Object.FindObjectOfType<RotateByDrag>();
-		rbd.unpressed--;
-		rbd.DisplayUnpressed();
+		RotateByDrag rotate = Object.FindObjectOfType<RotateByDrag>();
+		rotate.unpressed--;
+		rotate.DisplayUnpressed();
 		spreadDelayLeft = spreadDelay;
 		return 0;
 	}
@@ -289,12 +289,12 @@ public class HexagonElement : BallElement {
 		if (counted || pressed) return 0;
 		if (type != _type) return 0;
 		if (isRock) return 0;
-		int i = countToScore ? 1 : 0;
+		int count = countToScore ? 1 : 0;
 		counted = true;
 		foreach (BallElement el in neighbours) {
-			i += el.CountCombo(_type);
+			count += el.CountCombo(_type);
 		}
-		return i;
+		return count;
 	}
 
 	public bool IsAlone (bool hexOnly) {

@@ -4,7 +4,7 @@ public class HexagonElement3D : BallElement3D {
 
 	private const float moveSpeed = 0.02f;
 	private const float destroyTime = 0.1f;
-	private const float distanceTokill = 0.2f;
+	private const float distanceToKill = 0.2f;
 	private const float distanceToWarning = 0.5f;
 	private const float ringDelay = 0.2f;
 
@@ -54,7 +54,7 @@ public class HexagonElement3D : BallElement3D {
 				warning = true;
 				ball3D.AddWarning();
 			}
-			if (distance <= distanceTokill) {
+			if (distance <= distanceToKill) {
 				Kill();
 			} else {
 				transform.position = Vector3.Lerp(-startPos, ball.position, distance);
@@ -138,12 +138,12 @@ public class HexagonElement3D : BallElement3D {
 	public override int CountCombo(int _type) {
 		if (counted || !collider.enabled) return 0;
 		if (type != _type) return 0;
-		int i = 1;
+		int count = 1;
 		counted = true;
 		foreach (BallElement3D el in neighbours) {
-			if (el) i += el.CountCombo(_type);
+			if (el) count += el.CountCombo(_type);
 		}
-		return i;
+		return count;
 	}
 
 	private void Kill() {
