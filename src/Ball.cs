@@ -207,12 +207,12 @@ public class Ball : MonoBehaviour
 		int usedSets = 0;
 		for(int i=0; i<sets; ++i)
 		{
-			if(UnityEngine.Random.value < (float)(maxSet - usedSets) / (float)(sets - i))
+			if(UnityEngine.Random.value < (float)(maxSet - usedSets) / (sets - i))
 			{
 				int usedTiles = 0;
 				for(int j=0; j<tilesPerSet; ++j)
 				{
-					if(UnityEngine.Random.value < (float)(types - usedSets * tilesPerSet - usedTiles) / (float)(tilesPerSet - j))
+					if(UnityEngine.Random.value < (float)(types - usedSets * tilesPerSet - usedTiles) / (tilesPerSet - j))
 					{
                         string path = "Tiles/" + (i + 2 - ballType) + "_" + (j+1);
                         materialsForLevel[usedSets * tilesPerSet + usedTiles] = (Material)Resources.Load(path);

@@ -50,12 +50,12 @@ public class Ball3D : MonoBehaviour
 		int usedSets = 0;
 		for(int i=0; i<sets; ++i)
 		{
-			if(Random.value < (float)(maxSet - usedSets) / (float)(sets - i))
+			if(Random.value < (float)(maxSet - usedSets) / (sets - i))
 			{
 				int usedTiles = 0;
 				for(int j=0; j<tilesPerSet; ++j)
 				{
-					if(Random.value < (float)(types - usedSets * tilesPerSet - usedTiles) / (float)(tilesPerSet - j))
+					if(Random.value < (float)(types - usedSets * tilesPerSet - usedTiles) / (tilesPerSet - j))
 					{
 						materialsForLevel[usedSets * tilesPerSet + usedTiles] = (Material)Resources.Load("Tiles/" + (i + 1) + "_" + (j+1));
 						usedTiles++;

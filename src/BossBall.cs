@@ -161,7 +161,7 @@ public class BossBall : MonoBehaviour {
         typesToHit = new int[Mathf.Max(1, Mathf.Min(maxTypesConcurrently, config.types, config.colors, typesAvailable.Length))];
         for (int j = 0, i = 0; i < typesAvailable.Length && j < typesToHit.Length; i++)
         {
-            float prob = (float)(typesToHit.Length - j) / (float)(typesAvailable.Length - i);
+            float prob = (float)(typesToHit.Length - j) / (typesAvailable.Length - i);
             if (prob > Random.value)
             {
                 typesToHit[j++] = typesAvailable[i];

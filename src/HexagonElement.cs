@@ -164,7 +164,7 @@ public class HexagonElement : BallElement {
 		power--;
 		if (power > 1) {
 			for (int j = 0, i = 0; i < neighbours.Length && j < power; i++) {
-				float prob = (float)(power - j) / (float)(neighbours.Length - i);
+				float prob = (float)(power - j) / (neighbours.Length - i);
 				if (prob > Random.value) {
 					neighbours[i].Press(0);
 					j++;

@@ -161,7 +161,7 @@ public class RotateByDrag : MonoBehaviour {
 					}
 					else if (hit.collider.tag == "Asteroid")
 					{
-						Asteroid asteroid = (Asteroid)hit.collider.GetComponent<Asteroid>();
+						Asteroid asteroid = hit.collider.GetComponent<Asteroid>();
 						asteroid.Deinit();
 						bar.SetFull();
                         AudioPlayer.instance.Play(AudioPlayer.SoundId.AsteroidTap);
@@ -199,8 +199,7 @@ public class RotateByDrag : MonoBehaviour {
 	private void RebuildVisuals()
 	{
 		Handheld.Vibrate();
-		var soundNumber = Random.Range(0, 4);
-		switch (soundNumber)
+		switch (Random.Range(0, 4))
 		{
 			case 0:
 				AudioPlayer.instance.Play(AudioPlayer.SoundId.BallBuild1);
