@@ -93,7 +93,7 @@ public class PentagonElement : BallElement {
 		helpful = _helpful;
 		renderer.material = helpful ? helpfulMaterial : pressedMaterial;
 		if (ball.config.size == LevelConfig.BallSize.Big) {
-			SetScale(_helpful ? 1 : rottenScale, _helpful ? 1f : fixPositionRotten);
+			SetScale(_helpful ? normalScale : rottenScale, _helpful ? 1f : fixPositionRotten);
 		}
 	}
 	
@@ -102,7 +102,7 @@ public class PentagonElement : BallElement {
 		bonus = _bonus;
 		renderer.material = bonus ? bonusMaterial : helpfulMaterial;
 		if (ball.config.size == LevelConfig.BallSize.Big) {
-			SetScale(bonus ? bonusScale : 1, bonus ? fixPositionBonus : 1f);
+			SetScale(bonus ? bonusScale : normalScale, bonus ? fixPositionBonus : 1f);
 		}
 
 		if( bonus )
