@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// Scene ball: jobs 1 to 10 and 17, and the rules they rest on.
+// Scene ball: the tile ball's play and set-up, and the rules they rest on.
 public class BallTests
 {
     static Ball ball { get { return One<Ball>(); } }

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// Scene boss: jobs 13, 14 and the boss half of 9, and the rules they rest on.
+// Scene boss: the boss battle and the boss's drag turn, and the rules they rest on.
 public class BossTests
 {
     static BossBall boss { get { return One<BossBall>(); } }

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// Jobs 15 (scene tutorial) and 16 (facing, in scenes ball and boss).
+// The tutorial (scene tutorial) and the facing scripts (in scenes ball and boss).
 public class OtherTests
 {
     static bool Shown(string name) { return Named<Transform>(name).gameObject.activeInHierarchy; }

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// Scene ball3d: jobs 11 and 12, and the rules they rest on.
+// Scene ball3d: the shooter, and the rules it rests on.
 public class ShooterTests
 {
     static HexagonElement3D[] Hexes { get { return All<HexagonElement3D>(); } }
